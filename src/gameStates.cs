@@ -1,0 +1,9 @@
+/// <summary>
+/// The states of one round; kills only count in playering.
+/// </summary>
+public enum gameStates
+{
+    ready,
+    playering,
+    over
+}
