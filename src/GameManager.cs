@@ -3,12 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum gameStates
-{
-    waitStart,
-    playering,
-    over
-}
 /// <summary>
 /// Scene singleton holding game state, health, score multiplier and the final-wave countdown.
 /// </summary>
@@ -136,7 +130,7 @@ public class GameManager : MonoBehaviour
         {
             Application.Quit();
         }
-        if ((gameState == gameStates.waitStart) && Input.GetMouseButtonDown(0))
+        if ((gameState == gameStates.ready) && Input.GetMouseButtonDown(0))
         {
             TransToPlayingState();
         }
