@@ -31,7 +31,7 @@ while (Application.isPlaying && (line = Console.ReadLine()) != null)
                 Run(1);
                 break;
             case "key":
-                Input.down.Add(Enum.Parse<KeyCode>(words[1]));
+                Input.down.Add(Enum.Parse<KeyCode>(words[1], true));
                 Run(1);
                 break;
             case "at":

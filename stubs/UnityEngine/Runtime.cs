@@ -48,7 +48,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Escape,
         R
     }
