@@ -105,7 +105,7 @@ public class ArenaTests
         Assert.True(Field<TrailRenderer>(player, "racketTrail").enabled);
         Assert.True(Field<AudioSource>(player, "waveAudioSource").isPlaying);
         Assert.Equal(new Vector3(0, 9, Game.ballShootSpeed), ball.velocity);
-        Assert.Single(All<ParticleSystem>().Where(p => p.gameObject.name == "WaveHit(Clone)"));
+        Assert.Single(All<ParticleSystem>(), p => p.gameObject.name == "WaveHit(Clone)");
         Assert.NotEqual(camera, Camera.main.transform.position);
     }
 
@@ -131,7 +131,7 @@ public class ArenaTests
         var horizontal = new Vector3(ball.velocity.x, 0, ball.velocity.z).magnitude;
         Assert.True(horizontal < 40 && horizontal > Game.ballMaxSpeed);
         Frames(20);
-        Assert.NotEmpty(All<ParticleSystem>().Where(p => p.gameObject.name == "HitWall(Clone)"));
+        Assert.Contains(All<ParticleSystem>(), p => p.gameObject.name == "HitWall(Clone)");
 
         ball.transform.position = new Vector3(0, 1, -10);
         ball.velocity = new Vector3(0, 0, -Game.ballMinSpeed);
