@@ -123,13 +123,14 @@ namespace UnityEngine
                 body.transform.position += body.velocity * deltaTime;
             }
             var colliders = Object.FindObjectsOfType<Collider>();
+            var bodies = colliders.Select(c => c.GetComponent<Rigidbody>()).ToArray();
             var touching = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Length; i++)
             {
                 for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody bodyA = a.GetComponent<Rigidbody>(), bodyB = b.GetComponent<Rigidbody>();
+                    Rigidbody bodyA = bodies[i], bodyB = bodies[j];
                     if ((bodyA == null && bodyB == null) || a.gameObject == b.gameObject || ignored[a.gameObject.layer, b.gameObject.layer])
                     {
                         continue;
