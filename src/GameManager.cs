@@ -176,10 +176,10 @@ public class GameManager : MonoBehaviour
             RaycastHit hit = new RaycastHit();
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
-            // The raycast result is not checked; a miss leaves hit.point at zero.
-            Physics.Raycast(ray, out hit, 400f, LayerManager.GroundLayer);
-
-            player.SetTatgetPosition(hit.point);
+            if (Physics.Raycast(ray, out hit, 400f, LayerManager.GroundLayer))
+            {
+                player.SetTatgetPosition(hit.point);
+            }
 
         }
 
@@ -217,9 +217,10 @@ public class GameManager : MonoBehaviour
         RaycastHit hit = new RaycastHit();
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
-        Physics.Raycast(ray, out hit, 400f, LayerManager.Grid);
-
-        pointerPosition = hit.point;
+        if (Physics.Raycast(ray, out hit, 400f, LayerManager.Grid))
+        {
+            pointerPosition = hit.point;
+        }
 
     }
 
