@@ -178,7 +178,7 @@ public class GameManager : MonoBehaviour
 
             if (Physics.Raycast(ray, out hit, 400f, LayerManager.GroundLayer))
             {
-                player.SetTatgetPosition(hit.point);
+                player.SetTargetPosition(hit.point);
             }
 
         }

@@ -15,31 +15,31 @@ public class Jiggle : MonoBehaviour
 
     [Range(0, 1)] public float velocityLose;
     private Vector3 velocity;
-    private Vector3 relativePostion;
-    private Vector3 lastFramePostion;
+    private Vector3 relativePosition;
+    private Vector3 lastFramePosition;
 
     private Vector3 targetPosition;
 
     // Start is called before the first frame update
     void Start()
     {
-        lastFramePostion = transform.position;
+        lastFramePosition = transform.position;
         startRelativePosition = transform.position - parent.position;
     }
 
     // Update is called once per frame
     void Update()
     {
-        relativePostion = lastFramePostion - parent.position;
+        relativePosition = lastFramePosition - parent.position;
 
-        offset = relativePostion - startRelativePosition;
+        offset = relativePosition - startRelativePosition;
 
         // Acceleration grows with distance from the rest offset; it is not scaled by deltaTime, so
         // spring strength depends on frame rate.
         velocity += -offset * accByDistance;
         velocity *= (1 - velocityLose * Time.deltaTime);
 
-        targetPosition = lastFramePostion + velocity * Time.deltaTime;
+        targetPosition = lastFramePosition + velocity * Time.deltaTime;
 
         if ((targetPosition - parent.position).magnitude > maxDistance)
         {
@@ -48,6 +48,6 @@ public class Jiggle : MonoBehaviour
             velocity = Vector3.zero;
         }
         transform.position = targetPosition;
-        lastFramePostion = transform.position;
+        lastFramePosition = transform.position;
     }
 }

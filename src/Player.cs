@@ -37,7 +37,7 @@ public class Player : MonoBehaviour
         get { return ballPoint; }
     }
 
-    public void SetTatgetPosition(Vector3 pos)
+    public void SetTargetPosition(Vector3 pos)
     {
         targetPosition = pos;
     }
@@ -79,7 +79,7 @@ public class Player : MonoBehaviour
             // The hit check runs every frame of the 0.2 s window, and the trail is cleared when it
             // ends.
             collisionTimer = Mathf.Clamp(collisionTimer - Time.deltaTime, 0, collisionTime);
-            Waveing();
+            Waving();
 
             if (collisionTimer == 0)
             {
@@ -114,7 +114,7 @@ public class Player : MonoBehaviour
         waveAudioSource.Play();
     }
 
-    private void Waveing()
+    private void Waving()
     {
         if (charged && (GameManager.Instance.canBackBullet || GameManager.Instance.canDestroyBullet))
             racketCheckLayer = GameManager.Instance.LayerManager.BallLayer |
