@@ -252,7 +252,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void SetLevelInfoAndStart(LevelInfo _levelInfo)
+    public void SetLevelInfo(LevelInfo _levelInfo)
     {
         levelInfo = _levelInfo;
     }

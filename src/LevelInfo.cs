@@ -41,7 +41,7 @@ public class LevelInfo : MonoBehaviour
 
     private void Awake()
     {
-        GameManager.Instance.SetLevelInfoAndStart(this);
+        GameManager.Instance.SetLevelInfo(this);
     }
 
     private void Update()
