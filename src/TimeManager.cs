@@ -14,7 +14,6 @@ public class TimeManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        ;
     }
 
     // Update is called once per frame
